@@ -1,0 +1,12 @@
+internal class CameraDef
+{
+    /// <summary>
+    /// Unity layer indexes; each must be a valid layer, 0 to 31, and match the project's layer
+    /// setup.
+    /// </summary>
+    public const int LAYER_UI_2D = 8;
+    public const int LAYER_UI_2D_UP = 9;
+    public const int LAYER_UI_2D_VIEW = 10;
+    public const int LAYER_UI_2D_SCENE = 29;
+    public const int LAYER_UI_2D_UP_UP = 31;
+}
