@@ -799,7 +799,7 @@ class HallFrame : BaseFrame
     /// <summary>
     /// Static so other frames can open sub-screens. It does nothing unless the hall state exists.
     /// </summary>
-    public static void ActiveFrame(UIData data, bool clearStack)
+    public static void ActiveFrame(UIData data, bool clearStack = true)
     {
         HallState hallState = App.State.GetState(StateID.HALL_STATE) as HallState;
         if (hallState != null)

@@ -92,7 +92,7 @@ internal class MsgFrame : BaseFrame
     /// </summary>
     /// <param name="desc"></param>
     /// <param name="onOK"></param>
-    public static MsgFrame ActiveOK(string desc, MsgEvent onOK)
+    public static MsgFrame ActiveOK(string desc, MsgEvent onOK = null)
     {
         return ActiveFrame(desc, MsgType.MSG_OK, onOK, null, null, true);
     }
@@ -103,7 +103,7 @@ internal class MsgFrame : BaseFrame
     /// <param name="desc"></param>
     /// <param name="onYes"></param>
     /// <param name="onCancel"></param>
-    public static MsgFrame ActiveYesNo(string desc, MsgEvent onYes, MsgEvent onCancel)
+    public static MsgFrame ActiveYesNo(string desc, MsgEvent onYes, MsgEvent onCancel = null)
     {
         return ActiveFrame(desc, MsgType.MSG_YESNO, onYes, onCancel, null, true);
     }
@@ -126,8 +126,8 @@ internal class MsgFrame : BaseFrame
     /// <param name="msgType"></param>
     /// <param name="onOK"></param>
     /// <param name="onCancel"></param>
-    public static MsgFrame ActiveFrame(string desc, MsgType msgType, MsgEvent onOK, MsgEvent onCancel, string yesText,
-                                       bool deActiveOnOK)
+    public static MsgFrame ActiveFrame(string desc, MsgType msgType, MsgEvent onOK, MsgEvent onCancel, string yesText = null,
+                                       bool deActiveOnOK = true)
     {
         MsgFrame frame = App.UI.GetFrame(FrameID.MSG_FRAME) as MsgFrame;
         if (frame != null)

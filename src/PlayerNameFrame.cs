@@ -1,4 +1,5 @@
 using System.Text;
+using UnityEngine;
 
 /// <summary>
 /// One dialog serves two modes: gift-code entry (_isGift) and player name entry.

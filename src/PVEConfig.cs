@@ -1,0 +1,103 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// PVE stages
+/// </summary>
+[System.Serializable]
+public class PVEConfig	
+{
+/// <summary>
+/// stage id
+/// </summary>	
+public int id;
+/// <summary>
+/// TeamConfig id of the team that fights this stage
+/// </summary>	
+public int teamID;
+/// <summary>
+/// battle map scene
+/// </summary>	
+public int sceneId;
+	//
+	// end of auto generated fields
+	//
+	//按id索引配置项字典
+	public static Dictionary<int, PVEConfig> dic = new Dictionary<int, PVEConfig>();
+
+	//配置项列表
+	public static List<PVEConfig> arr = new List<PVEConfig>();
+	/// <summary>
+	/// Empties both tables, then asks ConfFact for the file. Rows are stored only when OnLoaded
+	/// runs.
+	/// </summary>
+	public static void Load()
+	{
+		dic.Clear();
+		arr.Clear();
+        ConfFact.ReqConf("PVEConfig.dk", OnLoaded);
+	}
+
+	/// <summary>
+	/// Adds every arr entry to dic. Dictionary.Add throws on an id already present, which is the
+	/// case right after OnLoaded.
+	/// </summary>
+	public static void PostInitDic()
+	{ 		
+		foreach (PVEConfig c in arr)
+		{
+			dic.Add(c.id, c);
+		}
+	}
+
+    /// <summary>
+    /// Parses one stage per line. The last column is sceneId, so a scene id beginning with 1 drops
+    /// the row.
+    /// </summary>
+    static void OnLoaded(string text)
+    {
+        try
+        {
+            string conText = null;
+            string[] dataArray, splitArray;
+
+            string[] lines = text.Split('\n');
+            for (int i = 0; i < lines.Length; ++i)
+            {
+                conText = lines[i];
+                if (conText.Length <= 0)
+                {
+                    continue;
+                }
+
+                dataArray = DesUtil.Decrypt(conText).Split(',');
+
+                // A last column starting with "1" marks the row as disabled.
+                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                    continue;
+
+                for (int iter = 0; iter < dataArray.Length; ++iter)
+                {
+                    dataArray[iter] = dataArray[iter].Replace("\\u2c", ",");
+                }
+
+                PVEConfig param = new PVEConfig();
+
+                param.id = System.Convert.ToInt32(dataArray[0] == string.Empty ? "0" : dataArray[0].Trim());
+                param.teamID = System.Convert.ToInt32(dataArray[1] == string.Empty ? "0" : dataArray[1].Trim());
+                param.sceneId = System.Convert.ToInt32(dataArray[2] == string.Empty ? "0" : dataArray[2].Trim());
+                // A duplicate id throws here and aborts the remaining rows.
+                dic.Add(param.id, param);
+                arr.Add(param);
+            }
+
+            ConfFact.OnConfLoaded();
+        }
+        catch (System.Exception e)
+        {
+            Logger.LogException(e);
+        }
+    }
+
+}

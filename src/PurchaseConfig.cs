@@ -1,0 +1,98 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// Vigor purchase prices
+/// </summary>
+[System.Serializable]
+public class PurchaseConfig	
+{
+/// <summary>
+/// buys already made today (0 for the first buy)
+/// </summary>	
+public int id;
+/// <summary>
+/// gold price of this buy
+/// </summary>	
+public int energyPrice;
+	//
+	// end of auto generated fields
+	//
+	//按id索引配置项字典
+	public static Dictionary<int, PurchaseConfig> dic = new Dictionary<int, PurchaseConfig>();
+
+	//配置项列表
+	public static List<PurchaseConfig> arr = new List<PurchaseConfig>();
+	/// <summary>
+	/// Empties both tables, then asks ConfFact for the file. Rows are stored only when OnLoaded
+	/// runs.
+	/// </summary>
+	public static void Load()
+	{
+		dic.Clear();
+		arr.Clear();
+        ConfFact.ReqConf("PurchaseConfig.dk", OnLoaded);
+	}
+
+	/// <summary>
+	/// Adds every arr entry to dic. Dictionary.Add throws on an id already present, which is the
+	/// case right after OnLoaded.
+	/// </summary>
+	public static void PostInitDic()
+	{ 		
+		foreach (PurchaseConfig c in arr)
+		{
+			dic.Add(c.id, c);
+		}
+	}
+
+    /// <summary>
+    /// Parses one price per line. The last column is energyPrice, so a price such as 100 or 150
+    /// drops the row.
+    /// </summary>
+    static void OnLoaded(string text)
+    {
+        try
+        {
+            string conText = null;
+            string[] dataArray, splitArray;
+
+            string[] lines = text.Split('\n');
+            for (int i = 0; i < lines.Length; ++i)
+            {
+                conText = lines[i];
+                if (conText.Length <= 0)
+                {
+                    continue;
+                }
+
+                dataArray = DesUtil.Decrypt(conText).Split(',');
+
+                // A last column starting with "1" marks the row as disabled.
+                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                    continue;
+
+                for (int iter = 0; iter < dataArray.Length; ++iter)
+                {
+                    dataArray[iter] = dataArray[iter].Replace("\\u2c", ",");
+                }
+
+                PurchaseConfig param = new PurchaseConfig();
+
+                param.id = System.Convert.ToInt32(dataArray[0] == string.Empty ? "0" : dataArray[0].Trim());
+                param.energyPrice = System.Convert.ToInt32(dataArray[1] == string.Empty ? "0" : dataArray[1].Trim());
+                // A duplicate id throws here and aborts the remaining rows.
+                dic.Add(param.id, param);
+                arr.Add(param);
+            }
+
+            ConfFact.OnConfLoaded();
+        }
+        catch (System.Exception e)
+        {
+            Logger.LogException(e);
+        }
+    }
+
+}

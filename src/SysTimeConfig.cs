@@ -1,0 +1,98 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// System times
+/// </summary>
+[System.Serializable]
+public class SysTimeConfig	
+{
+/// <summary>
+/// id
+/// </summary>	
+public int id;
+/// <summary>
+/// seconds to recover one vigor point
+/// </summary>	
+public int vigorTime;
+	//
+	// end of auto generated fields
+	//
+	//按id索引配置项字典
+	public static Dictionary<int, SysTimeConfig> dic = new Dictionary<int, SysTimeConfig>();
+
+	//配置项列表
+	public static List<SysTimeConfig> arr = new List<SysTimeConfig>();
+	/// <summary>
+	/// Empties both tables, then asks ConfFact for the file. Rows are stored only when OnLoaded
+	/// runs.
+	/// </summary>
+	public static void Load()
+	{
+		dic.Clear();
+		arr.Clear();
+        ConfFact.ReqConf("SysTimeConfig.dk", OnLoaded);
+	}
+
+	/// <summary>
+	/// Adds every arr entry to dic. Dictionary.Add throws on an id already present, which is the
+	/// case right after OnLoaded.
+	/// </summary>
+	public static void PostInitDic()
+	{ 		
+		foreach (SysTimeConfig c in arr)
+		{
+			dic.Add(c.id, c);
+		}
+	}
+
+    /// <summary>
+    /// Parses the time settings. The last column is vigorTime, so a value beginning with 1 drops
+    /// the row.
+    /// </summary>
+    static void OnLoaded(string text)
+    {
+        try
+        {
+            string conText = null;
+            string[] dataArray, splitArray;
+
+            string[] lines = text.Split('\n');
+            for (int i = 0; i < lines.Length; ++i)
+            {
+                conText = lines[i];
+                if (conText.Length <= 0)
+                {
+                    continue;
+                }
+
+                dataArray = DesUtil.Decrypt(conText).Split(',');
+
+                // A last column starting with "1" marks the row as disabled.
+                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                    continue;
+
+                for (int iter = 0; iter < dataArray.Length; ++iter)
+                {
+                    dataArray[iter] = dataArray[iter].Replace("\\u2c", ",");
+                }
+
+                SysTimeConfig param = new SysTimeConfig();
+
+                param.id = System.Convert.ToInt32(dataArray[0] == string.Empty ? "0" : dataArray[0].Trim());
+                param.vigorTime = System.Convert.ToInt32(dataArray[1] == string.Empty ? "0" : dataArray[1].Trim());
+                // A duplicate id throws here and aborts the remaining rows.
+                dic.Add(param.id, param);
+                arr.Add(param);
+            }
+
+            ConfFact.OnConfLoaded();
+        }
+        catch (System.Exception e)
+        {
+            Logger.LogException(e);
+        }
+    }
+
+}

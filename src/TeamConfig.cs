@@ -1,0 +1,103 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// Team limits
+/// </summary>
+[System.Serializable]
+public class TeamConfig	
+{
+/// <summary>
+/// team id
+/// </summary>	
+public int id;
+/// <summary>
+/// 0 none, 1 gender, 2 hero level
+/// </summary>	
+public int limitType;
+/// <summary>
+/// gender (0 male, 1 female) or the lowest hero level
+/// </summary>	
+public int limitParam;
+	//
+	// end of auto generated fields
+	//
+	//按id索引配置项字典
+	public static Dictionary<int, TeamConfig> dic = new Dictionary<int, TeamConfig>();
+
+	//配置项列表
+	public static List<TeamConfig> arr = new List<TeamConfig>();
+	/// <summary>
+	/// Empties both tables, then asks ConfFact for the file. Rows are stored only when OnLoaded
+	/// runs.
+	/// </summary>
+	public static void Load()
+	{
+		dic.Clear();
+		arr.Clear();
+        ConfFact.ReqConf("TeamConfig.dk", OnLoaded);
+	}
+
+	/// <summary>
+	/// Adds every arr entry to dic. Dictionary.Add throws on an id already present, which is the
+	/// case right after OnLoaded.
+	/// </summary>
+	public static void PostInitDic()
+	{ 		
+		foreach (TeamConfig c in arr)
+		{
+			dic.Add(c.id, c);
+		}
+	}
+
+    /// <summary>
+    /// Parses one team per line. The last column is limitParam, so a female-only team (1) or a
+    /// level such as 10 drops the row.
+    /// </summary>
+    static void OnLoaded(string text)
+    {
+        try
+        {
+            string conText = null;
+            string[] dataArray, splitArray;
+
+            string[] lines = text.Split('\n');
+            for (int i = 0; i < lines.Length; ++i)
+            {
+                conText = lines[i];
+                if (conText.Length <= 0)
+                {
+                    continue;
+                }
+
+                dataArray = DesUtil.Decrypt(conText).Split(',');
+
+                // A last column starting with "1" marks the row as disabled.
+                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                    continue;
+
+                for (int iter = 0; iter < dataArray.Length; ++iter)
+                {
+                    dataArray[iter] = dataArray[iter].Replace("\\u2c", ",");
+                }
+
+                TeamConfig param = new TeamConfig();
+
+                param.id = System.Convert.ToInt32(dataArray[0] == string.Empty ? "0" : dataArray[0].Trim());
+                param.limitType = System.Convert.ToInt32(dataArray[1] == string.Empty ? "0" : dataArray[1].Trim());
+                param.limitParam = System.Convert.ToInt32(dataArray[2] == string.Empty ? "0" : dataArray[2].Trim());
+                // A duplicate id throws here and aborts the remaining rows.
+                dic.Add(param.id, param);
+                arr.Add(param);
+            }
+
+            ConfFact.OnConfLoaded();
+        }
+        catch (System.Exception e)
+        {
+            Logger.LogException(e);
+        }
+    }
+
+}

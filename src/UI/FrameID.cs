@@ -1,0 +1,38 @@
+/// <summary>
+/// Every frame that the client opens. The frame object of each one is made in App.RegisterFrames.
+/// </summary>
+public enum FrameID
+{
+    UNKNOWN,
+    LOGIN_FRAME,
+    MSG_FRAME,
+    PLAYER_INFO_FRAME,
+    PLAYER_NAME_FRAME,
+    RECHARGE_FRAME,
+    HALL_FRAME,
+    TEAM_FRAME,
+    SYS_SETTING_FRAME,
+    SLOADING_FRAME,
+    CONNECTING_FRAME,
+    CHATROOM_FRAME,
+    MORALE_FRAME,
+    GUILD_PVE_MAP_FRAME,
+    MAKE_COIN_FRAME,
+    SIGN_FRAME,
+    HERO_BAG_FRAME,
+    RUNESTONE_FRAME,
+    EQUIP_ENHANCE_FRAME,
+    EQUIP_EXIBITION_FRAME,
+    ARENA_FRAME,
+    EMAIL_FRAME,
+    TREASURE_FRAME,
+    GUILD_FRAME,
+    STAGE_INFO_FRAME,
+    SHOP_FRAME,
+    HERO_HINT_FRAME,
+    HERO_INFO_FRAME,
+    EQUIP_HINT_FRAME,
+    TASK_FRAME,
+    ITEM_BAG_FRAME,
+    SELECT_HERO_FRAME,
+}
