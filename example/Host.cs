@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -21,17 +22,15 @@ public static class Host
         switch (parts[0])
         {
             case "click":
-                Listener(parts[1]).onClick(Find(parts[1]).gameObject);
+                Send(parts[1], "OnClick");
                 break;
             case "type":
                 Find(parts[1]).GetComponent<UIInput>().text = parts.Length > 2 ? parts[2] : string.Empty;
                 break;
             case "drag":
-                GameObject go = Find(parts[1]).gameObject;
-                UIEventListener listener = Listener(parts[1]);
-                if (listener.onPress != null) { listener.onPress(go, true); }
-                listener.onDrag(go, new Vector2(float.Parse(parts[2], CultureInfo.InvariantCulture), 0));
-                if (listener.onPress != null) { listener.onPress(go, false); }
+                Send(parts[1], "OnPress", true);
+                Send(parts[1], "OnDrag", new Vector2(float.Parse(parts[2], CultureInfo.InvariantCulture), 0));
+                Send(parts[1], "OnPress", false);
                 break;
             case "wait":
                 DateTime end = DateTime.Now.AddSeconds(double.Parse(parts[1], CultureInfo.InvariantCulture));
@@ -62,9 +61,21 @@ public static class Host
         return t;
     }
 
-    static UIEventListener Listener(string path)
+    /// <summary>
+    /// Sends an NGUI input message to the object's components, as NGUI does for a touch.
+    /// </summary>
+    static void Send(string path, string message, params object[] args)
     {
-        return UIEventListener.Get(Find(path).gameObject);
+        GameObject go = Find(path).gameObject;
+        foreach (MonoBehaviour c in go.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            if (c.gameObject != go) { continue; }
+            MethodInfo m = c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (m != null && m.GetParameters().Length == args.Length)
+            {
+                m.Invoke(c, args);
+            }
+        }
     }
 
     /// <summary>
