@@ -22,6 +22,9 @@ public static class Host
         switch (parts[0])
         {
             case "click":
+                // A tap: NGUI presses and releases before the click.
+                Send(parts[1], "OnPress", true);
+                Send(parts[1], "OnPress", false);
                 Send(parts[1], "OnClick");
                 break;
             case "type":

@@ -140,12 +140,16 @@ internal class MsgFrame : BaseFrame
             frame._onCancel = onCancel;
             frame._yesText = yesText;
             frame._deActiveOnOK = deActiveOnOK;
-            // Both branches do the same thing: refresh in place if already shown, otherwise
-            // activate, which calls Refresh.
+            // A box still scaling (e.g. out, from the Yes that opened this one) stops and scales
+            // in again; otherwise refresh in place if already shown, or activate.
             if (frame.InScaleAnim())
             {
                 if (frame.Actived)
+                {
+                    frame.ClearScaleAnim();
                     frame.Refresh();
+                    App.Instance.StartCoroutine(frame.delayActive());
+                }
                 else
                     App.UI.Active(FrameID.MSG_FRAME);
                 return frame;

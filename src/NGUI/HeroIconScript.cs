@@ -14,4 +14,6 @@ public class HeroIconScript : MonoBehaviour
     public UILabel LevelLabel;
     public UISprite SelectSprite;
     public UILabel MercLabel;
+    /// <summary>The camp HP (camp mode only).</summary>
+    public UILabel HpLabel;
 }

@@ -35,21 +35,21 @@ public class RemoteCalls
     /// <summary>Renames the player; the client keeps the name it sent once acknowledged.</summary>
     public void playerResetName(string name)
     {
-        Send("playerResetName", r =>
-        {
-            App.Prop.Player.Name = name;
-            RefreshPlayerFrames();
-        }, name);
+        Send("playerResetName", r => Named(name), name);
     }
 
     /// <summary>First naming: creates the arena team; the client keeps the name it sent once acknowledged.</summary>
     public void pvpCreateTeam(string name, long[] heroUIDs)
     {
-        Send("pvpCreateTeam", r =>
-        {
-            App.Prop.Player.Name = name;
-            RefreshPlayerFrames();
-        }, name, heroUIDs);
+        Send("pvpCreateTeam", r => Named(name), name, heroUIDs);
+    }
+
+    /// <summary>An acknowledged name closes the name dialog, which stays up until then.</summary>
+    private static void Named(string name)
+    {
+        App.Prop.Player.Name = name;
+        App.UI.DeActive(FrameID.PLAYER_NAME_FRAME);
+        RefreshPlayerFrames();
     }
 
     public void buyEnergy()

@@ -80,10 +80,8 @@ internal class HallState : BaseState
             return;
         }
         UIData top = hallState.UIStack[hallState.UIStack.Count - 1];
-        if (HallFrame.NeedDeActiveAll(top.ID))
-        {
-            App.UI.DeActiveAll(top.ID, FrameID.HALL_FRAME);
-        }
+        // The frame that a back popped closes too when the top is not a full-screen frame.
+        App.UI.DeActiveAll(top.ID, FrameID.HALL_FRAME);
         App.UI.Active(top.Clone());
     }
 }
