@@ -27,8 +27,6 @@ public class GuildProp
     /// <summary>Null when there is no guild data (not in a guild and no mercenaries listed).</summary>
     public GuildWrap MyGuild { get { return _myGuild; } }
 
-    public List<HeroProp> Mercenaries { get { return _mercenaries; } }
-
     /// <summary>
     /// The mercenaries lent by other players (the player's own are left out). Every PVE type
     /// (0 normal, 8 camp) gets the same list; the team frame applies the camp rules itself.

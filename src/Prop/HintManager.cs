@@ -14,16 +14,6 @@ public class HintManager
         return _hints.Contains(type);
     }
 
-    public void AddHint(HintType type)
-    {
-        _hints.Add(type);
-    }
-
-    public void RemoveHint(HintType type)
-    {
-        _hints.Remove(type);
-    }
-
     /// <summary>Replaces the hints with a JSON array of names; unknown names are logged and skipped.</summary>
     public void Load(JToken hints)
     {

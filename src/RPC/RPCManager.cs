@@ -40,7 +40,6 @@ public class RPCManager
     private Connection _conn;
     private Action<string> _onError;
     private int _nextId;
-    private int _readBufferLength = SysDef.PACKET_DEFAULT_LEN;
 
     public RPCManager()
     {
@@ -56,11 +55,6 @@ public class RPCManager
         get { return _conn != null && _conn.Stream != null && !_conn.Closed; }
     }
 
-    /// <summary>The size of the current connection's read buffer (starts at SysDef.PACKET_DEFAULT_LEN).</summary>
-    public int ReadBufferLength
-    {
-        get { return _readBufferLength; }
-    }
 
     /// <summary>
     /// Opens a connection (closing any open one). onConnected, or onError with a message, runs from
@@ -72,7 +66,6 @@ public class RPCManager
         _onError = onError;
         var conn = new Connection { Client = new TcpClient { NoDelay = true } };
         _conn = conn;
-        _readBufferLength = SysDef.PACKET_DEFAULT_LEN;
 
         conn.Client.ConnectAsync(addr, port).ContinueWith(task =>
         {
@@ -296,7 +289,6 @@ public class RPCManager
     {
         byte[] header = new byte[4];
         byte[] buffer = new byte[SysDef.PACKET_DEFAULT_LEN];
-        _readBufferLength = buffer.Length;
         string reason;
         try
         {
@@ -321,7 +313,6 @@ public class RPCManager
                         size = Math.Min(SysDef.PACKET_MAX_LEN, size * 2);
                     }
                     buffer = new byte[size];
-                    _readBufferLength = size;
                 }
                 if (!ReadExact(conn.Stream, buffer, (int)len))
                 {

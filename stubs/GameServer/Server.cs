@@ -39,9 +39,6 @@ public class GameServer
     /// <summary>The port listened on (the chosen one when 0 was given), valid after Start.</summary>
     public int Port { get; private set; }
 
-    /// <summary>When false, calls are not printed to stdout (they are still recorded).</summary>
-    public bool Print { get; set; } = true;
-
     /// <summary>
     /// One line per call received except ping, in arrival order: the method name and its
     /// arguments as compact JSON, e.g. <c>heroTeams(1,[2001,2002,0,0,0])</c>. A copy.
@@ -196,10 +193,7 @@ public class GameServer
             {
                 _received.Add(line);
             }
-            if (Print)
-            {
-                Console.WriteLine(line);
-            }
+            Console.WriteLine(line);
 
             switch (method)
             {

@@ -8,7 +8,6 @@ public class UICheckbox : MonoBehaviour
     public delegate void OnStateChange(bool state);
 
     public bool startsChecked = true;   // NGUI's default
-    public bool optionCanBeNone;
     public OnStateChange onStateChange;
 
     bool mChecked = true;
@@ -17,7 +16,7 @@ public class UICheckbox : MonoBehaviour
     public bool isChecked
     {
         get { return mChecked; }
-        set { if (value || optionCanBeNone || !mStarted || !IsInRadioGroup()) Set(value); }
+        set { if (value || !mStarted || !IsInRadioGroup()) Set(value); }
     }
 
     void Start()

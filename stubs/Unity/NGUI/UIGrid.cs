@@ -1,13 +1,11 @@
 // Stand-in for NGUI's UIGrid: lays out its active children, sorted by name, in cells of
-// cellWidth x cellHeight: one row, or rows of maxPerLine when it is above 0 (y goes down).
+// cellWidth, in one row.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 100f;
-    public float cellHeight = 100f;
-    public int maxPerLine = 0;
     public bool repositionNow = false;
 
     void Start() { Reposition(); }
@@ -27,15 +25,7 @@ public class UIGrid : MonoBehaviour
         foreach (Transform t in transform)
             if (t.gameObject.activeSelf) list.Add(t);
         list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-        int x = 0, y = 0;
-        foreach (Transform t in list)
-        {
-            t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
-        }
+        for (int x = 0; x < list.Count; x++)
+            list[x].localPosition = new Vector3(cellWidth * x, 0, list[x].localPosition.z);
     }
 }

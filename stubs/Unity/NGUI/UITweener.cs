@@ -10,8 +10,6 @@ public abstract class UITweener : MonoBehaviour
     public OnFinished onFinished;
     protected float mFactor;
 
-    public float tweenFactor { get { return mFactor; } }
-
     protected abstract void OnUpdate(float factor);
 
     public void Sample(float factor) { OnUpdate(Mathf.Clamp01(factor)); }

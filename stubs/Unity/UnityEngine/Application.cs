@@ -96,16 +96,7 @@ namespace UnityEngine
             return Data.TryGetValue(key, out v) && v.Key == 'I' ? int.Parse(v.Value) : defaultValue;
         }
 
-        public static string GetString(string key, string defaultValue = "")
-        {
-            KeyValuePair<char, string> v;
-            return Data.TryGetValue(key, out v) && v.Key == 'S' ? v.Value : defaultValue;
-        }
-
         public static void SetInt(string key, int value) { Set(key, 'I', value.ToString()); }
-        public static void SetString(string key, string value) { Set(key, 'S', value ?? ""); }
-        public static bool HasKey(string key) { return Data.ContainsKey(key); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
 
         private static void Set(string key, char type, string value)
         {

@@ -60,19 +60,6 @@ namespace UnityEngine
         /// <summary>Reads a bundle in the text format (see BundleText); throws FormatException
         /// naming the line when the text is not in it.</summary>
         public static AssetBundle FromText(string text) { return BundleText.Parse(text); }
-
-        /// <summary>With true, the loaded asset is destroyed too. The bundle is unusable after.</summary>
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects && mainAsset)
-            {
-                Component c = mainAsset as Component;
-                Destroy(c != null ? c.gameObject : mainAsset);
-                Shader s = mainAsset as Shader;
-                if (s != null) Shader.loaded.Remove(s);
-            }
-            _destroyed = true;
-        }
     }
 
     /// <summary>

@@ -41,7 +41,6 @@ namespace UnityEngine
         private readonly MonoBehaviour _owner;
         private readonly List<IEnumerator> _stack = new List<IEnumerator>();
         private object _wait;
-        private double _until;
         private Coroutine _waiter;   // resumes as soon as this one ends, as in Unity
         internal int _frame;
         internal bool _done;
@@ -58,7 +57,6 @@ namespace UnityEngine
             {
                 WWW www = _wait as WWW;
                 if (www != null) return www.isDone;
-                if (_wait is WaitForSeconds) return Time._time >= _until;
                 Coroutine other = _wait as Coroutine;
                 return other == null || other._done;
             }
@@ -86,8 +84,6 @@ namespace UnityEngine
                 object yielded = top.Current;
                 IEnumerator nested = yielded as IEnumerator;
                 if (nested != null) { _stack.Add(nested); continue; }
-                WaitForSeconds seconds = yielded as WaitForSeconds;
-                if (seconds != null) _until = Time._time + seconds.seconds;
                 Coroutine other = yielded as Coroutine;
                 if (other != null && !other._done) other._waiter = this;
                 _wait = yielded;
@@ -105,12 +101,6 @@ namespace UnityEngine
 
     public sealed class WaitForFixedUpdate { }
 
-    public sealed class WaitForSeconds
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
     /// <summary>The frame loop of the scene: the host calls Tick once a frame. Objects made with
     /// new GameObject or Instantiate are in the scene; objects read from bundles are prefabs and
     /// get no messages.</summary>
@@ -121,8 +111,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>The scene's root objects.</summary>
-        public static IEnumerable<GameObject> Roots { get { return roots.ToArray(); } }
 
         /// <summary>One frame: pending Start, Update, coroutines, LateUpdate, then the time
         /// advances by deltaTime.</summary>
