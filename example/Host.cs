@@ -19,6 +19,10 @@ public static class Host
         {
             return true;
         }
+        if ((parts[0] == "click" || parts[0] == "type" || parts[0] == "drag") && parts.Length > 1 && !Shown(parts[1]))
+        {
+            return true;
+        }
         switch (parts[0])
         {
             case "click":
@@ -62,6 +66,20 @@ public static class Host
             throw new ArgumentException("no object " + path);
         }
         return t;
+    }
+
+    /// <summary>
+    /// Whether the path names a shown object, as NGUI gives touches only to those; prints why not.
+    /// </summary>
+    static bool Shown(string path)
+    {
+        Transform t = App.UI.Root.FrameRoot.Find(path) ?? App.UI.Root.transform.Find(path);
+        if (t == null || !t.gameObject.activeInHierarchy)
+        {
+            Console.WriteLine(t == null ? "no object " + path : path + " is hidden");
+            return false;
+        }
+        return true;
     }
 
     /// <summary>

@@ -16,12 +16,4 @@ public class UIEventListener : MonoBehaviour
     void OnClick() { if (onClick != null) onClick(gameObject); }
     void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
     void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
-
-    /// <summary>The object's listener, added if it has none.</summary>
-    public static UIEventListener Get(GameObject go)
-    {
-        UIEventListener listener = go.GetComponent<UIEventListener>();
-        if (listener == null) listener = go.AddComponent<UIEventListener>();
-        return listener;
-    }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the platform SDK (billing, sign-in, tool bar): a plain stand-in that prints each call.
-// Pay always answers unpaid, through the game's payment callback `onPayResult`; only a test's own
-// call to AnswerPaidForTest() makes the next Pay answer paid. The pay group, whether an order id is
+// Pay always answers unpaid, through the game's payment callback `onPayResult`. The pay group, whether an order id is
 // needed and whether the tool bar button shows are settings here, not constants in the game.
 using System;
 
@@ -15,11 +14,7 @@ public class PlatformSDK
     public static string SignedInAccount = Environment.GetEnvironmentVariable("GAME_ACCOUNT") is string s && s.Length > 0 ? s : "guest";
     public static bool ToolBarShown;
 
-    static bool answerPaid;
     int orderId;
-
-    /// <summary>For tests only: the next Pay answers paid.</summary>
-    public static void AnswerPaidForTest() { answerPaid = true; }
 
     static void Print(string msg) { Console.WriteLine("[PlatformSDK] " + msg); }
 
@@ -40,11 +35,9 @@ public class PlatformSDK
 
     public void Pay(string order)
     {
-        bool paid = answerPaid;
-        answerPaid = false;
         string id = string.IsNullOrEmpty(order) ? orderId.ToString() : order;
-        Print("Pay " + id + " -> " + (paid ? "paid" : "unpaid"));
-        if (onPayResult != null) onPayResult(paid, id);
+        Print("Pay " + id + " -> unpaid");
+        if (onPayResult != null) onPayResult(false, id);
     }
 
     public void ShowToolBar(bool show) { Print("ShowToolBar " + show); ToolBarShown = show; }

@@ -37,11 +37,9 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double _time;
         internal static float _delta;
 
         public static float deltaTime { get { return _delta; } }
-        public static float time { get { return (float)_time; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -51,9 +49,6 @@ namespace UnityEngine
 
         /// <summary>min inclusive, max exclusive (min when max &lt;= min).</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-
-        /// <summary>Both ends inclusive.</summary>
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     }
 
     /// <summary>Keys kept in <persistentDataPath>/PlayerPrefs.txt, one "type&lt;TAB&gt;key&lt;TAB&gt;value" a

@@ -112,8 +112,8 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 
-        /// <summary>One frame: pending Start, Update, coroutines, LateUpdate, then the time
-        /// advances by deltaTime.</summary>
+        /// <summary>One frame: pending Start, Update, coroutines, LateUpdate, then the frame
+        /// count advances.</summary>
         public static void Tick(float deltaTime)
         {
             Time._delta = deltaTime;
@@ -135,11 +135,10 @@ namespace UnityEngine
             coroutines.RemoveAll(co => co._done);
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (b._live && b._started && !b._destroyed) Call(b, "LateUpdate");
-            Time._time += deltaTime;
             Time.frameCount++;
         }
 
-        /// <summary>Destroys every scene object, drops all coroutines, sets the time to 0 and
+        /// <summary>Destroys every scene object, drops all coroutines, sets the frame count to 0 and
         /// clears Application.isQuitting. Shaders loaded from bundles stay findable.</summary>
         public static void Reset()
         {
@@ -147,7 +146,6 @@ namespace UnityEngine
             roots.Clear();
             behaviours.Clear();
             coroutines.Clear();
-            Time._time = 0;
             Time._delta = 0;
             Time.frameCount = 0;
             Application.isQuitting = false;

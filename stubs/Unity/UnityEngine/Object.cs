@@ -129,8 +129,6 @@ namespace UnityEngine
         internal bool _scene;   // false for prefabs (objects read from bundles)
         private readonly Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool scene)
@@ -306,7 +304,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : Component { return _go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _go.GetComponent(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component { return _go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return _go.GetComponentsInChildren<T>(includeInactive); }
 
@@ -405,10 +402,7 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
+    public class Collider : Component { }
 
     public class BoxCollider : Collider { }
 }

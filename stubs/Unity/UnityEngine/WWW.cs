@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -102,7 +102,5 @@ namespace UnityEngine
                 return _bundle;
             }
         }
-
-        public void Dispose() { }
     }
 }
