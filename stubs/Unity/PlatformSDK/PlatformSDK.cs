@@ -1,6 +1,7 @@
 // Stand-in for the platform SDK (billing, sign-in, tool bar): a plain stand-in that prints each call.
-// Pay always answers unpaid, through the game's payment callback `onPayResult`. The pay group, whether an order id is
-// needed and whether the tool bar button shows are settings here, not constants in the game.
+// Pay always answers unpaid, through the game's payment callback `onPayResult`. The pay group,
+// whether an order id is needed and whether the tool bar button shows are settings here, not
+// constants in the game.
 using System;
 
 public class PlatformSDK
