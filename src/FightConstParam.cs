@@ -76,9 +76,8 @@ public string explanation;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A last column starting with "1" marks the row as disabled, so the row is dropped
-                // before any parsing.
-                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                // A column after the table's 3, starting with "1", marks the row as disabled.
+                if (dataArray.Length > 3 && dataArray[3].StartsWith("1"))
                     continue;
 
                 for (int iter = 0; iter < dataArray.Length; ++iter)
@@ -90,7 +89,7 @@ public string explanation;
 
                 // An empty field reads as 0. Text that is not a number throws and stops the load.
                 param.id = System.Convert.ToInt32(dataArray[0] == string.Empty ? "0" : dataArray[0].Trim());
-                param.constparameter = System.Convert.ToDouble(dataArray[1] == string.Empty ? "0" : dataArray[1].Trim());
+                param.constparameter = System.Convert.ToDouble(dataArray[1] == string.Empty ? "0" : dataArray[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 param.explanation = dataArray[2];
                 // A duplicate id throws here, before arr.Add, and aborts the remaining rows.
                 dic.Add(param.id, param);

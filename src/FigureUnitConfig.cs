@@ -157,9 +157,8 @@ public bool EPBarColor;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A last column starting with "1" marks the row as disabled. For this table that
-                // is column 23, EPBarColor, so a row whose EPBarColor is "1" is also skipped here.
-                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                // A column after the table's 24, starting with "1", marks the row as disabled.
+                if (dataArray.Length > 24 && dataArray[24].StartsWith("1"))
                     continue;
 
                 for (int iter = 0; iter < dataArray.Length; ++iter)
@@ -199,8 +198,8 @@ public bool EPBarColor;
                 }
                 // An empty scalar column reads as 0. Non-numeric text throws and aborts the load.
                 param.resType = System.Convert.ToInt32(dataArray[5] == string.Empty ? "0" : dataArray[5].Trim());
-                param.uiScale = System.Convert.ToDouble(dataArray[6] == string.Empty ? "0" : dataArray[6].Trim());
-                param.battleScale = System.Convert.ToDouble(dataArray[7] == string.Empty ? "0" : dataArray[7].Trim());
+                param.uiScale = System.Convert.ToDouble(dataArray[6] == string.Empty ? "0" : dataArray[6].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                param.battleScale = System.Convert.ToDouble(dataArray[7] == string.Empty ? "0" : dataArray[7].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 if(dataArray[8] == string.Empty)
                 	splitArray = new string[0];
                 else
@@ -212,7 +211,7 @@ public bool EPBarColor;
                     	continue;
                     param.skillIds[iter] = System.Convert.ToInt32(splitArray[iter].Trim());
                 }
-                param.moveSpeed = System.Convert.ToDouble(dataArray[9] == string.Empty ? "0" : dataArray[9].Trim());
+                param.moveSpeed = System.Convert.ToDouble(dataArray[9] == string.Empty ? "0" : dataArray[9].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 if(dataArray[10] == string.Empty)
                 	splitArray = new string[0];
                 else
@@ -235,7 +234,7 @@ public bool EPBarColor;
                 {
                 	if(splitArray[iter] == string.Empty)
                     	continue;
-                    param.topAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim());
+                    param.topAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if(dataArray[12] == string.Empty)
                 	splitArray = new string[0];
@@ -246,7 +245,7 @@ public bool EPBarColor;
                 {
                 	if(splitArray[iter] == string.Empty)
                     	continue;
-                    param.topLeftAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim());
+                    param.topLeftAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if(dataArray[13] == string.Empty)
                 	splitArray = new string[0];
@@ -257,7 +256,7 @@ public bool EPBarColor;
                 {
                 	if(splitArray[iter] == string.Empty)
                     	continue;
-                    param.topRightAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim());
+                    param.topRightAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if(dataArray[14] == string.Empty)
                 	splitArray = new string[0];
@@ -268,7 +267,7 @@ public bool EPBarColor;
                 {
                 	if(splitArray[iter] == string.Empty)
                     	continue;
-                    param.leftAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim());
+                    param.leftAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if(dataArray[15] == string.Empty)
                 	splitArray = new string[0];
@@ -279,7 +278,7 @@ public bool EPBarColor;
                 {
                 	if(splitArray[iter] == string.Empty)
                     	continue;
-                    param.rightAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim());
+                    param.rightAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if(dataArray[16] == string.Empty)
                 	splitArray = new string[0];
@@ -290,7 +289,7 @@ public bool EPBarColor;
                 {
                 	if(splitArray[iter] == string.Empty)
                     	continue;
-                    param.midAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim());
+                    param.midAnchor[iter] = System.Convert.ToSingle(splitArray[iter].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if(dataArray[17] == string.Empty)
                 	splitArray = new string[0];

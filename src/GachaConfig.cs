@@ -93,9 +93,8 @@ public int[] vipLvRequired;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A last column starting with "1" marks the row as disabled, so the row is
-                // skipped.
-                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                // A column after the table's 13, starting with "1", marks the row as disabled.
+                if (dataArray.Length > 13 && dataArray[13].StartsWith("1"))
                     continue;
 
                 for (int iter = 0; iter < dataArray.Length; ++iter)

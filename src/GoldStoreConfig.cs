@@ -109,9 +109,8 @@ public bool isDisplay;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A last column starting with "1" marks the row as disabled. That column is
-                // isDisplay, so a row with isDisplay "1" is skipped here.
-                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                // A column after the table's 13, starting with "1", marks the row as disabled.
+                if (dataArray.Length > 13 && dataArray[13].StartsWith("1"))
                     continue;
 
                 for (int iter = 0; iter < dataArray.Length; ++iter)

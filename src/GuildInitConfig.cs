@@ -201,9 +201,8 @@ public int PveGroupDailyTimes;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A last column starting with "1" marks the row as disabled. That column is
-                // PveGroupDailyTimes, so a value such as 1 or 10 also drops the row.
-                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                // A column after the table's 35, starting with "1", marks the row as disabled.
+                if (dataArray.Length > 35 && dataArray[35].StartsWith("1"))
                     continue;
 
                 for (int iter = 0; iter < dataArray.Length; ++iter)
@@ -230,7 +229,7 @@ public int PveGroupDailyTimes;
                 param.ApplyNums = System.Convert.ToInt32(dataArray[13] == string.Empty ? "0" : dataArray[13].Trim());
                 param.StrengthToActive = System.Convert.ToInt32(dataArray[14] == string.Empty ? "0" : dataArray[14].Trim());
                 param.MercenaryRecall = System.Convert.ToInt32(dataArray[15] == string.Empty ? "0" : dataArray[15].Trim());
-                param.PumpedInfo = System.Convert.ToDouble(dataArray[16] == string.Empty ? "0" : dataArray[16].Trim());
+                param.PumpedInfo = System.Convert.ToDouble(dataArray[16] == string.Empty ? "0" : dataArray[16].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 param.DumpQueueMoney = System.Convert.ToInt32(dataArray[17] == string.Empty ? "0" : dataArray[17].Trim());
                 param.GetDumpQueueMoney = System.Convert.ToInt32(dataArray[18] == string.Empty ? "0" : dataArray[18].Trim());
                 // An empty list column gives an empty array. An empty item keeps its slot as 0.

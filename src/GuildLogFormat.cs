@@ -69,9 +69,8 @@ public string logInfo;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A last column starting with "1" marks the row as disabled. That column is the
-                // log text, so text that begins with the digit 1 drops the row.
-                if (dataArray.Length > 0 && dataArray[dataArray.Length - 1].StartsWith("1"))
+                // A column after the table's 2, starting with "1", marks the row as disabled.
+                if (dataArray.Length > 2 && dataArray[2].StartsWith("1"))
                     continue;
 
                 for (int iter = 0; iter < dataArray.Length; ++iter)

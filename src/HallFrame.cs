@@ -1039,7 +1039,7 @@ class HallFrame : BaseFrame
                 int allMin = totalRecoversMin / 60;
                 totalRecoversMin = totalRecoversMin % 60;
 
-                sb.Append(TextConfig.dic[3182].value).AppendLine(App.Clock.LocalTime.ToString("hh:mm:ss"));
+                sb.Append(TextConfig.dic[3182].value).AppendLine(App.Clock.LocalTime.ToString("HH:mm:ss"));
                 sb.Append(TextConfig.dic[3183].value).AppendLine(App.Prop.Player.DailyVigor + "/" + App.Prop.Player.VIPConf.vigorCount);
                 if (App.Prop.Player.Vigor < App.Prop.Player.LevelConf.maxVigor)
                 {

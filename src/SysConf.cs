@@ -297,6 +297,8 @@ internal class SysConf
     {
         loaded = false;
         urlsLoaded = false;
+        persistentConfigLoss = false;
+        s_persistentConfigStr = s_resPathConfigStr = string.Empty;
         int FLAG = PlayerPrefs.GetInt(FLAG_SAVE_CONFIG);
         Debug.LogError("FLAG_SAVE_CONFIG:" + FLAG);
         // The flag is set only by SaveConf. Without it, cached conf and ngui files are cleared and
@@ -622,9 +624,9 @@ internal class SysConf
     public static void InitPersistentFolder()
     {
         CreateDirectory(Application.persistentDataPath + "/res");
-        string filePath = string.Empty;
+        string filePath = Application.persistentDataPath + "/res";
         // Editor and Windows player share the webplayer folder. On other platforms filePath stays
-        // empty and the subfolders land at the path root.
+        // res and the subfolders land in it.
         if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.OSXEditor)
         {
             filePath = Application.persistentDataPath + "/res/webplayer";

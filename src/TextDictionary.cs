@@ -33,7 +33,7 @@ public class TextDictionary
                 string[] m = item.Split(',');
                 if (!dic.ContainsKey(m[0]))
                 {
-                    dic.Add(m[0], m[1]);
+                    dic.Add(m[0], m[1].TrimEnd('\r'));
                     count++;
                 }
             }

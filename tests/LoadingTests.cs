@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -56,18 +57,50 @@ public class LoadingTests
     [Fact]
     public void TableRowsFollowTheGeneratedRules()
     {
-        BootOver("conf/FightConstParam.dk", "1,0.5,kept a\\u2cb\n2,1,1 disabled\n\n3,,",
-                 "conf/FigureUnitConfig.dk", "7,n,d,a\\u2c\\u2cb,,1,1,1,,5,,,,,,,,,1,1,0,,,,0");
-        FightConstParam.Load();
-        FigureUnitConfig.Load();
-        Harness.Run(() => ConfFact.AllLoaded && FightConstParam.arr.Count == 2 && FigureUnitConfig.arr.Count == 1);
-        // The disabled row 2 is dropped, \u2c is a comma and an empty number reads 0.
-        Assert.Equal(new[] { 1, 3 }, FightConstParam.arr.Select(c => c.id));
+        BootOver("conf/FightConstParam.dk", "1,0.5,kept a\\u2cb\n2,1,x,1\n\n3,,\n4,1,1 kept",
+                 "conf/FigureUnitConfig.dk", "7,n,d,a\\u2c\\u2cb,,1,1,1,,5,,,,,,,,1,1,0,,,,1",
+                 "conf/GuildRankAwardConfig.dk", "1,1,2\\u2c4,100\\u2c50",
+                 "conf/GuildInitConfig.dk", "1,g,20,500,100,8,60,12,500,2,50,80,30,20,5,50,0.01,200,300,3,2\\u2c4,"
+                     + "100\\u2c50,2\\u2c4,80\\u2c40,2\\u2c4,60\\u2c30,2,20,1,4,5,2,40,2,10");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        // A device whose locale writes decimals with a comma.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            FightConstParam.Load();
+            FigureUnitConfig.Load();
+            GuildRankAwardConfig.Load();
+            GuildInitConfig.Load();
+            Harness.Run(() => ConfFact.AllLoaded && FightConstParam.arr.Count == 3 && FigureUnitConfig.arr.Count == 1
+                && GuildRankAwardConfig.arr.Count == 1 && GuildInitConfig.arr.Count == 1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        // Only a column past the table's own, starting with 1, disables a row: row 2 is dropped,
+        // while a last own column starting with 1 is data. \u2c is a comma, an empty number reads 0.
+        Assert.Equal(new[] { 1, 3, 4 }, FightConstParam.arr.Select(c => c.id));
+        Assert.True(FigureUnitConfig.dic[7].EPBarColor);
+        Assert.Equal(new[] { 100, 50 }, GuildRankAwardConfig.dic[1].awardCount);
+        Assert.Equal(10, GuildInitConfig.dic[1].PveGroupDailyTimes);
+        // Decimals read with a point whatever the locale.
+        Assert.Equal(0.5, FightConstParam.dic[1].constparameter);
+        Assert.Equal(0.01, GuildInitConfig.dic[1].PumpedInfo);
         Assert.Equal("kept a,b", FightConstParam.dic[1].explanation);
         Assert.Equal(0, FightConstParam.dic[3].constparameter);
         // Empty list items keep their slots; an empty list column gives an empty list.
         Assert.Equal(new[] { "a", null, "b" }, FigureUnitConfig.dic[7].icon);
         Assert.Empty(FigureUnitConfig.dic[7].unitCollectionName);
+    }
+
+    [Fact]
+    public void PersistentFoldersOnAnUnlistedPlatformLandInRes()
+    {
+        Harness.Boot();
+        Application.platform = RuntimePlatform.WindowsWebPlayer;
+        SysConf.InitPersistentFolder();
+        Assert.True(Directory.Exists(Path.Combine(Application.persistentDataPath, "res", "conf")));
     }
 
     [Theory]
