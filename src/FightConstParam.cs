@@ -76,7 +76,7 @@ public string explanation;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 3, starting with "1", marks the row as disabled.
+                // A column past the table's 3 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 3 && dataArray[3].StartsWith("1"))
                     continue;
 

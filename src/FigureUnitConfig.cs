@@ -157,7 +157,7 @@ public bool EPBarColor;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 24, starting with "1", marks the row as disabled.
+                // A column past the table's 24 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 24 && dataArray[24].StartsWith("1"))
                     continue;
 

@@ -109,7 +109,7 @@ public bool isDisplay;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 13, starting with "1", marks the row as disabled.
+                // A column past the table's 13 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 13 && dataArray[13].StartsWith("1"))
                     continue;
 

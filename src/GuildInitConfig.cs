@@ -201,7 +201,7 @@ public int PveGroupDailyTimes;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 35, starting with "1", marks the row as disabled.
+                // A column past the table's 35 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 35 && dataArray[35].StartsWith("1"))
                     continue;
 

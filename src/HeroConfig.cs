@@ -77,7 +77,7 @@ public string name;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 4, starting with "1", marks the row as disabled.
+                // A column past the table's 4 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 4 && dataArray[4].StartsWith("1"))
                     continue;
 

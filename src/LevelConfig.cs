@@ -81,7 +81,7 @@ public string[] activeFuncs;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 5, starting with "1", marks the row as disabled.
+                // A column past the table's 5 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 5 && dataArray[5].StartsWith("1"))
                     continue;
 

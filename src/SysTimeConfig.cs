@@ -69,7 +69,7 @@ public int vigorTime;
 
                 dataArray = DesUtil.Decrypt(conText).Split(',');
 
-                // A column after the table's 2, starting with "1", marks the row as disabled.
+                // A column past the table's 2 columns, starting with "1", marks the row disabled.
                 if (dataArray.Length > 2 && dataArray[2].StartsWith("1"))
                     continue;
 
