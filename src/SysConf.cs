@@ -53,7 +53,7 @@ internal class SysConf
     {
         get
         {
-            return confMap.ContainsKey("VERSION") ? confMap["VERSION"] : "0.0.0";
+            return confMap.ContainsKey("VERSION") ? confMap["VERSION"] : SysDef.DEFAULT_VERSION;
         }
     }
 
@@ -259,7 +259,7 @@ internal class SysConf
     {
         get
         {
-            return confMap.ContainsKey("CRASHREPORT_URL") ? confMap["CRASHREPORT_URL"] : "http://www.game-updates.example:8080/lol/crashlog/update.php";
+            return confMap.ContainsKey("CRASHREPORT_URL") ? confMap["CRASHREPORT_URL"] : SysDef.DEFAULT_CRASHREPORT_URL;
         }
     }
 
@@ -267,7 +267,7 @@ internal class SysConf
     {
         get
         {
-            return confMap.ContainsKey("UPGRADE_URL") ? confMap["UPGRADE_URL"] : "http://www.game-updates.example:8080/lol/upgrade/";
+            return confMap.ContainsKey("UPGRADE_URL") ? confMap["UPGRADE_URL"] : SysDef.DEFAULT_UPGRADE_URL;
         }
     }
 
@@ -299,11 +299,11 @@ internal class SysConf
         urlsLoaded = false;
         persistentConfigLoss = false;
         s_persistentConfigStr = s_resPathConfigStr = string.Empty;
-        int FLAG = PlayerPrefs.GetInt(FLAG_SAVE_CONFIG);
-        Debug.LogError("FLAG_SAVE_CONFIG:" + FLAG);
+        int flag = PlayerPrefs.GetInt(FLAG_SAVE_CONFIG);
+        Debug.LogError("FLAG_SAVE_CONFIG:" + flag);
         // The flag is set only by SaveConf. Without it, cached conf and ngui files are cleared and
         // only the bundled config is read.
-        if (FLAG > 0)
+        if (flag > 0)
         {
             UFResource.ReqText(ResPathManager.GetPersistentResPath(string.Empty, "/config.txt"), OnPersistentConfigLoaded, () =>{
                 persistentConfigLoss = true;
@@ -361,11 +361,11 @@ internal class SysConf
         }
 
         Dictionary<string, string> resConfMap = ParseConfigText(s_resPathConfigStr);
-        Dictionary<string, string> m_confMap = ParseConfigText(s_persistentConfigStr);
+        Dictionary<string, string> persistentConfMap = ParseConfigText(s_persistentConfigStr);
 
         // Both files must contain VERSION; a missing key throws KeyNotFoundException here.
         string resVersion = resConfMap["VERSION"];
-        string persistentVersion = m_confMap["VERSION"];
+        string persistentVersion = persistentConfMap["VERSION"];
 
         Debug.LogError("resVersion:" + parseVersionInt(resVersion) + "   persistentVersion:" + parseVersionInt(persistentVersion));
         // The bundled copy wins only when strictly newer, so on equal versions the saved settings
@@ -392,7 +392,7 @@ internal class SysConf
             return null;
         }
 
-        Dictionary<string, string> m_confMap = new Dictionary<string, string>();
+        Dictionary<string, string> map = new Dictionary<string, string>();
 
         char[] TRIM = new char[] { ' ', '\n', '\t', '\r' };
 
@@ -420,17 +420,17 @@ internal class SysConf
             string key = keyValue[0].Trim().ToUpper();
             string value = keyValue[1].Trim(TRIM);
 
-            if (m_confMap.ContainsKey(key))
+            if (map.ContainsKey(key))
             {
-                m_confMap[key] = value;
+                map[key] = value;
             }
             else
             {
-                m_confMap.Add(key, value);
+                map.Add(key, value);
             }
         }
 
-        return m_confMap;
+        return map;
     }
 
     /// <summary>
@@ -588,13 +588,13 @@ internal class SysConf
             sw.WriteLine(GetEncodingString("SHOW_SYS_INFO", SHOW_SYS_INFO.ToString()));
             sw.WriteLine(GetEncodingString("LOG_TO_UI", LOG_TO_UI.ToString()));
             sw.WriteLine(GetEncodingString("LOAD_RES_FROM_CACHE", LOAD_RES_FROM_CACHE.ToString()));
-            sw.WriteLine(GetEncodingString("CRASHREPORT_URL", CRASHREPORT_URL.ToString()));
+            sw.WriteLine(GetEncodingString("CRASHREPORT_URL", CRASHREPORT_URL));
             sw.WriteLine(GetEncodingString("LOCAL_TEST", LOCAL_TEST.ToString()));
             sw.WriteLine(GetEncodingString("FORCE_TUTORIAL", FORCE_TUTORIAL.ToString()));
-            sw.WriteLine(GetEncodingString("UPGRADE_URL", UPGRADE_URL.ToString()));
+            sw.WriteLine(GetEncodingString("UPGRADE_URL", UPGRADE_URL));
             sw.WriteLine(GetEncodingString("USE_UPGRADE", USE_UPGRADE.ToString()));
-            sw.WriteLine(GetEncodingString("URLS_CONFIG", URLS_CONFIG.ToString()));
-            sw.WriteLine(GetEncodingString("ANNOUNCEMENT_URL", ANNOUNCEMENT_URL.ToString()));
+            sw.WriteLine(GetEncodingString("URLS_CONFIG", URLS_CONFIG));
+            sw.WriteLine(GetEncodingString("ANNOUNCEMENT_URL", ANNOUNCEMENT_URL));
             sw.Flush();
             sw.Close();
 
@@ -611,11 +611,11 @@ internal class SysConf
     private static string parseVersionToString(int vNum)
     {
         // Reverses the packing: 2010005 gives 2, then 10, then 5, written as "2.10.5".
-        int mujor = vNum / 1000000;
-        vNum -= mujor * 1000000;
+        int major = vNum / 1000000;
+        vNum -= major * 1000000;
         int minor = vNum / 1000;
         vNum -= minor * 1000;
-        return mujor.ToString() + "." + minor.ToString() + "." + vNum.ToString();
+        return major.ToString() + "." + minor.ToString() + "." + vNum.ToString();
     }
 
     /// <summary>
