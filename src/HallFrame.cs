@@ -39,10 +39,10 @@ class HallFrame : BaseFrame
     HallState HallState { get { return App.State.GetState(StateID.HALL_STATE) as HallState; } }
 
     /// <summary>
-    /// Percent at which the background shows zero rotation: (0 - BG_MIN_ROT) / span = 27.6 / 69.45
-    /// ≈ 0.397. It is used as the starting position on Active.
+    /// Percent at which the background shows zero rotation: -BG_MIN_ROT / span = 27.6 / 69.45 ≈
+    /// 0.397. It is used as the starting position on Active.
     /// </summary>
-    float BGStartRotPercent { get { return 27.6f / 69.45f; } }
+    float BGStartRotPercent { get { return -BG_MIN_ROT / (BG_MAX_ROT - BG_MIN_ROT); } }
 
     #region Interface
 
@@ -73,8 +73,8 @@ class HallFrame : BaseFrame
             // The head sprite gets a collider and listener added here. Init must run only once per
             // frame object, or duplicates are added.
             Script.HeadBGSprite.gameObject.AddComponent<BoxCollider>();
-            UIEventListener l1 = Script.HeadBGSprite.gameObject.AddComponent<UIEventListener>();
-            l1.onClick = (go) =>
+            UIEventListener headListener = Script.HeadBGSprite.gameObject.AddComponent<UIEventListener>();
+            headListener.onClick = (go) =>
             {
                 App.UI.Active(FrameID.PLAYER_INFO_FRAME);
             };
@@ -907,7 +907,7 @@ class HallFrame : BaseFrame
                         if (!_isWillIntoBattle)
                         {
                             BattleSceneMgr.ReleaseBattleMap();
-                            PreLoaderMgr.Reslease();
+                            PreLoaderMgr.Release();
                         }
                         _isWillIntoBattle = false;
                     }
@@ -976,7 +976,7 @@ class HallFrame : BaseFrame
                 float rotZ = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg - 90;
                 // Converts that angle into a 0..1 percent, clamped so a target outside the arc
                 // stops at the nearest end.
-                bgToRotPercent = Math.Min(1, Math.Max(0, (rotZ - BG_MIN_ROT) / 69.45f));//69.45 = (BG_MAX_ROT - BG_MiN_ROT)
+                bgToRotPercent = Math.Min(1, Math.Max(0, (rotZ - BG_MIN_ROT) / (BG_MAX_ROT - BG_MIN_ROT)));
                 return true;
             }
         }
@@ -1061,9 +1061,9 @@ class HallFrame : BaseFrame
             // background reaches a drag or hint target over a few frames instead of snapping to
             // it.
             bgRotPercent += ((this.bgToRotPercent - this.bgRotPercent) / 3);
-            // Maps the 0..1 percent onto the BG_MIN_ROT..BG_MAX_ROT arc. 69.45 is the span between
-            // them. Example: 0.5 gives 0.5 * 69.45 - 27.6 = 7.125 degrees.
-            float targetRotZ = this.bgRotPercent * 69.45f + BG_MIN_ROT;
+            // Maps the 0..1 percent onto the BG_MIN_ROT..BG_MAX_ROT arc, a span of 69.45. Example:
+            // 0.5 gives 0.5 * 69.45 - 27.6 = 7.125 degrees.
+            float targetRotZ = this.bgRotPercent * (BG_MAX_ROT - BG_MIN_ROT) + BG_MIN_ROT;
 
             // With no hint target, the wheel is nudged back inside 0.08..0.92 by 0.01 a frame. A
             // drag can hold it at the edge only while it is still being dragged.

@@ -101,7 +101,7 @@ class TeamFrame : BaseFrame
             {
                 // Guild mode gives the player 60 seconds to pick. When time is up, Update calls
                 // OnGuildTimeUp.
-                _guildEndTime = App.Clock.LocalTime + new TimeSpan(0, 0, (int)60);
+                _guildEndTime = App.Clock.LocalTime + new TimeSpan(0, 0, 60);
                 UpdateGuildSelected();
             }
 
@@ -292,7 +292,7 @@ class TeamFrame : BaseFrame
 
             if (UIData.CampID > 0)
             {
-                UnitProp.RefresUIWithHp(iconScript, hero);
+                UnitProp.RefreshUIWithHp(iconScript, hero);
             }
             else
             {
@@ -345,7 +345,7 @@ class TeamFrame : BaseFrame
 
             if (UIData.CampID > 0)
             {
-                UnitProp.RefresUIWithHp(iconScript, _selectHeros[i]);
+                UnitProp.RefreshUIWithHp(iconScript, _selectHeros[i]);
             }
             else
             {
@@ -378,7 +378,7 @@ class TeamFrame : BaseFrame
 
                 if (this.getPVEType() == 8)
                 {
-                    UnitProp.RefresUIWithHp(g2.heroIcon, hero);
+                    UnitProp.RefreshUIWithHp(g2.heroIcon, hero);
                 }
                 else
                 {
@@ -499,7 +499,7 @@ class TeamFrame : BaseFrame
 
             if (UIData.CampID > 0)
             {
-                UnitProp.RefresUIWithHp(obj.GetComponent<HeroIconScript>(), hero);
+                UnitProp.RefreshUIWithHp(obj.GetComponent<HeroIconScript>(), hero);
             }
             else
             {
@@ -592,7 +592,7 @@ class TeamFrame : BaseFrame
 
             if (UIData.CampID > 0)
             {
-                UnitProp.RefresUIWithHp(obj.GetComponent<HeroIconScript>(), hero);
+                UnitProp.RefreshUIWithHp(obj.GetComponent<HeroIconScript>(), hero);
             }
             else
             {
@@ -1095,7 +1095,7 @@ class TeamFrame : BaseFrame
     {
         var isHireExist = false;
         var isUsedTempTimes = false;
-        var iTemediatePrice = 0;
+        var hirePrice = 0;
         var sMercenaryPlayerName = string.Empty;
         var sHireHeroName = string.Empty;
         HireHeroWrap marchHero = App.Prop.Guild.GetMarchHireHero();
@@ -1116,7 +1116,7 @@ class TeamFrame : BaseFrame
 
                 // A hire costs twice the mercenary's combat power. The names shown belong to the
                 // last paid mercenary in the list.
-                iTemediatePrice += h.Combat * 2;
+                hirePrice += h.Combat * 2;
                 sHireHeroName = h.Name;
                 sMercenaryPlayerName = App.Prop.Guild.GetMercenaryPlayerName(h);
             }
@@ -1130,7 +1130,7 @@ class TeamFrame : BaseFrame
             }
             else
             {
-                ShowHireConfirmDlg(sMercenaryPlayerName, sHireHeroName, iTemediatePrice);
+                ShowHireConfirmDlg(sMercenaryPlayerName, sHireHeroName, hirePrice);
             }
         }
         else
@@ -1530,13 +1530,13 @@ class TeamFrame : BaseFrame
         // battle starts only after the hire succeeds.
         if (_selectHireHeros.Count > 0)
         {
-            int iTemediatePrice = 0;
+            int hirePrice = 0;
             foreach (var p in _selectHireHeros)
             {
-                iTemediatePrice += p.Combat * 2;
+                hirePrice += p.Combat * 2;
             }
 
-            MsgFrame.ActiveYesNo(string.Format(TextConfig.dic[9337].value, _selectHireHeros.Count, iTemediatePrice),
+            MsgFrame.ActiveYesNo(string.Format(TextConfig.dic[9337].value, _selectHireHeros.Count, hirePrice),
                 () =>
                 {
                     long[] uids = new long[_selectHireHeros.Count];

@@ -71,7 +71,7 @@ internal static class PreLoaderMgr
         UFResource.ReqBundle(ResPathManager.GetResPath(ResPathManager.UnitPath, name + ".bundle"), Units.Add);
     }
 
-    public static void Reslease()
+    public static void Release()
     {
         Units.Clear();
     }

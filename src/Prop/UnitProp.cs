@@ -36,7 +36,7 @@ public class UnitProp
     }
 
     /// <summary>As RefreshUI, with the hero's camp HP (red at 0).</summary>
-    public static void RefresUIWithHp(HeroIconScript icon, HeroProp hero)
+    public static void RefreshUIWithHp(HeroIconScript icon, HeroProp hero)
     {
         RefreshUI(icon, hero);
         icon.HpLabel.gameObject.SetActive(true);
