@@ -78,7 +78,7 @@ internal class PlayerInfoFrame : BaseFrame
             // needExp of 0 or less means no further level; a fixed config text replaces "cur /
             // total". Example: 30 into the level with 70 to go shows "30 / 100".
             Script.LabExpLabel.text = needExp > 0
-                                          ? PlayerProp.CalcCurExp(App.Prop.Player.ExpTotal) +
+                                          ? curLvExp +
                                             " [dc0000]/ " + (curLvExp + needExp).ToString()
                                           : TextConfig.dic[3600].value;
 

@@ -103,16 +103,16 @@ internal class PlayerNameFrame : BaseFrame
                         {
                             // First-time naming creates the PvP team from up to 5 heroes with a
                             // UID above 0, in list order; unused slots stay 0.
-                            var ufids = new long[5];
+                            var heroUIDs = new long[5];
                             for (int i = 0, j = 0; i < App.Prop.Heros.Count && j < 5; i++)
                             {
                                 if (App.Prop.Heros[i].UID > 0)
                                 {
-                                    ufids[j] = App.Prop.Heros[i].UID;
+                                    heroUIDs[j] = App.Prop.Heros[i].UID;
                                     j++;
                                 }
                             }
-		                    App.RPC.Remote.pvpCreateTeam(GetClearInvalidStr(Script.NameInInput.text,Script.NameInInput.label.font), ufids);
+		                    App.RPC.Remote.pvpCreateTeam(GetClearInvalidStr(Script.NameInInput.text,Script.NameInInput.label.font), heroUIDs);
                         }
                     }
                 };
@@ -133,7 +133,7 @@ internal class PlayerNameFrame : BaseFrame
     /// <returns></returns>
     private string GetClearInvalidStr(string str,UIFont font)
     {
-        StringBuilder str_ns = new StringBuilder();
+        StringBuilder validChars = new StringBuilder();
         for (int i = 0; i < str.Length;i++)
         {
             char ch = str[i];
@@ -144,10 +144,10 @@ internal class PlayerNameFrame : BaseFrame
             }
             else
             {
-                str_ns.Append(ch);
+                validChars.Append(ch);
             }
         }
-        return str_ns.ToString();
+        return validChars.ToString();
     }
 
     /// <summary>
@@ -210,7 +210,6 @@ internal class PlayerNameFrame : BaseFrame
         base.LateUpdate();
         if (null != Script && !_isGift && Script.NameInInput.text.Length > 0)
         {
-            char last = Script.NameInInput.text[Script.NameInInput.text.Length - 1];
             int len = GetStrLen(Script.NameInInput.text);
             if (len > 14)
                 Script.NameInInput.text = FixStr(Script.NameInInput.text, 14);

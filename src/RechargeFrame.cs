@@ -71,7 +71,7 @@ internal class RechargeFrame : BaseFrame
                 if (conf.isCent)
                 {
                     // isCent prices are in cents: 648 shows as "6.48".
-                    script.Cost.text = (conf.price/(float) 100).ToString("f2");
+                    script.Cost.text = (conf.price / 100f).ToString("f2");
                 }
                 else
                 {

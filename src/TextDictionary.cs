@@ -23,17 +23,17 @@ public class TextDictionary
     private static void OnLoaded(string text)
     {
         int count = 0;
-        string[] n = text.Split('\n');
-        foreach(string item in n)
+        string[] lines = text.Split('\n');
+        foreach(string item in lines)
         {
             try
             {
                 // Expects "key,value" lines. Text after a second comma is dropped, and a line with
                 // no comma throws and is logged.
-                string[] m = item.Split(',');
-                if (!dic.ContainsKey(m[0]))
+                string[] keyValue = item.Split(',');
+                if (!dic.ContainsKey(keyValue[0]))
                 {
-                    dic.Add(m[0], m[1].TrimEnd('\r'));
+                    dic.Add(keyValue[0], keyValue[1].TrimEnd('\r'));
                     count++;
                 }
             }
@@ -48,26 +48,26 @@ public class TextDictionary
             }
             
         }
-        Debug.Log("string[] n.Length>>>" + n.Length);
+        Debug.Log("string[] lines.Length>>>" + lines.Length);
     }
 
     public static string GetText(string str)
     {
         // Newlines in the source text are stored as "/?" in the file, so keys are matched with
         // that form and the value is turned back.
-        string str2 = str.Replace("\n", "/?");
+        string key = str.Replace("\n", "/?");
         try
         {
-            if (dic.ContainsKey(str2))
+            if (dic.ContainsKey(key))
             {
-                return dic[str2].Replace("/?", "\n");
+                return dic[key].Replace("/?", "\n");
             }
         }
         catch
         {
             Debug.Log("文本替换出现异常：" + str);
         }
-        Debug.Log("Test:Sun_name:<" + str2 + ">未替换" + dic.Count);
+        Debug.Log("Test:Sun_name:<" + key + ">未替换" + dic.Count);
         // Text with no translation is returned unchanged.
         return str;
     }
