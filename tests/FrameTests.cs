@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: frames open through App.UI with their shipped views; the message box.
+/// Frames open through App.UI with their shipped views; the message box.
 /// </summary>
 public class FrameTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the main hall (HallFrame) from the start, through App.UI and its shipped view.
+/// The main hall (HallFrame) from the start, through App.UI and its shipped view.
 /// </summary>
 public class HallTests
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issues 2 and 3: the config tables, settings, translation, server list and shaders, loaded
+/// The config tables, settings, translation, server list and shaders, loaded
 /// from App's start on the shipped res/android/ data or on a bundled folder made for the test.
 /// </summary>
 public class LoadingTests

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the player info screen, the hero icon picker and the name / gift-code dialog, opened
+/// The player info screen, the hero icon picker and the name / gift-code dialog, opened
 /// from the hall's head on the started program.
 /// </summary>
 public class PlayerTests

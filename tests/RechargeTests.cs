@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the recharge store and VIP pages, opened from the hall, on the billing stand-in.
+/// The recharge store and VIP pages, opened from the hall, on the billing stand-in.
 /// </summary>
 public class RechargeTests
 {

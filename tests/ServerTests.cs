@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the login fills App.Prop from the game server stand-in; calls reach it.
+/// The login fills App.Prop from the game server stand-in; calls reach it.
 /// </summary>
 public class ServerTests
 {

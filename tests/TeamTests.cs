@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 9: team selection and the battle start (TeamFrame), opened through its entry points on
+/// Team selection and the battle start (TeamFrame), opened through its entry points on
 /// the started program and driven through its shipped view.
 /// </summary>
 public class TeamTests
