@@ -52,8 +52,7 @@ public int reviveGoldCost;
 	}
 
     /// <summary>
-    /// Parses the boss settings. The last column is reviveGoldCost, so a cost beginning with 1
-    /// drops the row.
+    /// Parses the boss settings.
     /// </summary>
     static void OnLoaded(string text)
     {

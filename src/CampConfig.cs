@@ -48,8 +48,7 @@ public int scene;
 	}
 
     /// <summary>
-    /// Parses one camp per line. The last column is scene, so a scene beginning with 1 drops the
-    /// row.
+    /// Parses one camp per line.
     /// </summary>
     static void OnLoaded(string text)
     {

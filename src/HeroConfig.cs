@@ -56,8 +56,7 @@ public string name;
 	}
 
     /// <summary>
-    /// Parses one hero per line. The last column is the name, so a name beginning with the digit 1
-    /// drops the row.
+    /// Parses one hero per line.
     /// </summary>
     static void OnLoaded(string text)
     {

@@ -52,8 +52,7 @@ public int sceneId;
 	}
 
     /// <summary>
-    /// Parses one stage per line. The last column is sceneId, so a scene id beginning with 1 drops
-    /// the row.
+    /// Parses one stage per line.
     /// </summary>
     static void OnLoaded(string text)
     {

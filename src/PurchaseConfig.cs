@@ -48,8 +48,7 @@ public int energyPrice;
 	}
 
     /// <summary>
-    /// Parses one price per line. The last column is energyPrice, so a price such as 100 or 150
-    /// drops the row.
+    /// Parses one price per line.
     /// </summary>
     static void OnLoaded(string text)
     {

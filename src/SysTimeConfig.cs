@@ -48,8 +48,7 @@ public int vigorTime;
 	}
 
     /// <summary>
-    /// Parses the time settings. The last column is vigorTime, so a value beginning with 1 drops
-    /// the row.
+    /// Parses the time settings.
     /// </summary>
     static void OnLoaded(string text)
     {

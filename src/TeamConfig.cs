@@ -52,8 +52,7 @@ public int limitParam;
 	}
 
     /// <summary>
-    /// Parses one team per line. The last column is limitParam, so a female-only team (1) or a
-    /// level such as 10 drops the row.
+    /// Parses one team per line.
     /// </summary>
     static void OnLoaded(string text)
     {

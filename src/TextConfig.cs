@@ -48,8 +48,7 @@ public string value;
 	}
 
     /// <summary>
-    /// Parses one text per line: id, then the text. A comma inside a text is written \u2c. The
-    /// text is the last column, so a text beginning with the digit 1 drops the row.
+    /// Parses one text per line: id, then the text. A comma inside a text is written \u2c.
     /// </summary>
     static void OnLoaded(string text)
     {

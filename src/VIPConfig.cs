@@ -56,8 +56,7 @@ public int vigorCount;
 	}
 
     /// <summary>
-    /// Parses one VIP level per line. The last column is vigorCount, so a count such as 1 or 10
-    /// drops the row.
+    /// Parses one VIP level per line.
     /// </summary>
     static void OnLoaded(string text)
     {
