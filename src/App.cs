@@ -101,7 +101,7 @@ public class App : MonoBehaviour
         ServerConf.ServerInfo server = ServerConf.ServerList[0];
         Logger.LogMsg("connecting to " + server);
         RPC.Connect(server.Addr, server.Port,
-            () => RPC.Login(PlatMgr.platFuc.AccountName, () => done = true),
+            () => RPC.Login(PlatMgr.platFunc.AccountName, () => done = true),
             error => Logger.LogError("connect failed: " + error));
         while (!done) { yield return null; }
 

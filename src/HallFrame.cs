@@ -283,9 +283,9 @@ class HallFrame : BaseFrame
 
             Script.BtnToolBarListener.onClick = (go) =>
             {
-                App.PlatMgr.platFuc.ShowToolBar(true);
+                App.PlatMgr.platFunc.ShowToolBar(true);
             };
-            Script.BtnToolBarListener.gameObject.SetActive(App.PlatMgr.platFuc.isShowToolBarButton());
+            Script.BtnToolBarListener.gameObject.SetActive(App.PlatMgr.platFunc.isShowToolBarButton());
 
 
 #region 跳转界面按键声明

@@ -40,11 +40,11 @@ internal class RechargeFrame : BaseFrame
                 };
             Script.BtnPayListener.onClick = go =>
                 {
-                    App.PlatMgr.platFuc.SecPay(string.Empty);
+                    App.PlatMgr.platFunc.SecPay(string.Empty);
                 };
 			Script.BtnCardListener.onClick = go =>
 				{
-					App.PlatMgr.platFuc.SecPay("card");
+					App.PlatMgr.platFunc.SecPay("card");
 				};
             Script.BtnPayListener.gameObject.SetActive(!SysConf.FORBIDDEN_3RD);
 			Script.BtnCardListener.gameObject.SetActive(!SysConf.FORBIDDEN_3RD);
@@ -55,7 +55,7 @@ internal class RechargeFrame : BaseFrame
                 var conf = GoldStoreConfig.arr[i];
                 if (conf.isFirstCharge)
                     continue;
-                if (conf.group != App.PlatMgr.platFuc.GetPlatPayConfig())
+                if (conf.group != App.PlatMgr.platFunc.GetPlatPayConfig())
                     continue;
                 var go = UnityFramework.Runtime.UFRuntime.Instantiate(Script.RechargeTmpScript.gameObject) as GameObject;
                 // Two-digit names keep the grid order the same as the config order, up to 100
@@ -231,16 +231,16 @@ internal class RechargeFrame : BaseFrame
                             // A loading frame is shown before payment starts; closing it is left
                             // to the payment callback path.
                             App.UI.Active(FrameID.SLOADING_FRAME);
-                            App.PlatMgr.platFuc.SetPay(realConf.id, 1, realConf.price, realConf.name, realConf.desc);
+                            App.PlatMgr.platFunc.SetPay(realConf.id, 1, realConf.price, realConf.name, realConf.desc);
                             // Some platforms need a server-issued order id first; the others start
                             // payment directly.
-                            if (App.PlatMgr.platFuc.IsNeedPayID())
+                            if (App.PlatMgr.platFunc.IsNeedPayID())
                             {
                                 App.RPC.Remote.buyGoodsM(App.Prop.Account.Name, realConf.id.ToString());
                             }
                             else
                             {
-                                App.PlatMgr.platFuc.Pay(string.Empty);
+                                App.PlatMgr.platFunc.Pay(string.Empty);
                             }
                             Logger.LogMsg("BuyGoodsM(" + App.Prop.Account.Name + "," + realConf.id.ToString() + ")");
                         };

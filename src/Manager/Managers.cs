@@ -153,7 +153,7 @@ internal class DebugBattle : MonoBehaviour
 /// </summary>
 internal class PlatMgr
 {
-    public PlatformSDK platFuc = new PlatformSDK();
+    public PlatformSDK platFunc = new PlatformSDK();
 
     public PlatMgr()
     {

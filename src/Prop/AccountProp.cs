@@ -14,7 +14,7 @@ public class AccountProp
     /// <summary>The account name the platform signed in with.</summary>
     public string Name
     {
-        get { return App.PlatMgr.platFuc.AccountName; }
+        get { return App.PlatMgr.platFunc.AccountName; }
     }
 
     /// <summary>Whether sound is on; read from PlayerPrefs "sound_open" (default on).</summary>

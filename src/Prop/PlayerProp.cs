@@ -119,22 +119,22 @@ public class PlayerProp
     }
 
     /// <summary>Fills from the login state (keys as in the server stand-in's player.json).</summary>
-    public void Load(JObject s)
+    public void Load(JObject state)
     {
-        UID = (long?)s["uid"] ?? 0;
-        Name = (string)s["name"] ?? string.Empty;
-        Level = (int?)s["level"] ?? 1;
-        ExpTotal = (int?)s["exp"] ?? 0;
-        Icon = (string)s["icon"] ?? string.Empty;
-        ArenaUID = (long?)s["arenaUID"] ?? 0;
-        Coin = (int?)s["coin"] ?? 0;
-        Gold = (int?)s["gold"] ?? 0;
-        VIP = (int?)s["vip"] ?? 0;
-        VIPExp = (int?)s["vipExp"] ?? 0;
-        MonthCard = (int?)s["monthCard"] ?? 0;
-        DailyVigor = (int?)s["dailyVigor"] ?? 0;
-        GuildStatus = (bool?)s["guildStatus"] ?? false;
-        GuildUID = (long?)s["guildUID"] ?? 0;
-        Vigor = (int?)s["vigor"] ?? 0;
+        UID = (long?)state["uid"] ?? 0;
+        Name = (string)state["name"] ?? string.Empty;
+        Level = (int?)state["level"] ?? 1;
+        ExpTotal = (int?)state["exp"] ?? 0;
+        Icon = (string)state["icon"] ?? string.Empty;
+        ArenaUID = (long?)state["arenaUID"] ?? 0;
+        Coin = (int?)state["coin"] ?? 0;
+        Gold = (int?)state["gold"] ?? 0;
+        VIP = (int?)state["vip"] ?? 0;
+        VIPExp = (int?)state["vipExp"] ?? 0;
+        MonthCard = (int?)state["monthCard"] ?? 0;
+        DailyVigor = (int?)state["dailyVigor"] ?? 0;
+        GuildStatus = (bool?)state["guildStatus"] ?? false;
+        GuildUID = (long?)state["guildUID"] ?? 0;
+        Vigor = (int?)state["vigor"] ?? 0;
     }
 }

@@ -68,7 +68,7 @@ public class RemoteCalls
         Send("buyGoodsM", r =>
         {
             string orderId = (string)r["orderId"];
-            App.PlatMgr.platFuc.Pay(orderId);
+            App.PlatMgr.platFunc.Pay(orderId);
         }, account, goodsId);
     }
 

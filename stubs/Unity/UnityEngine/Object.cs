@@ -73,7 +73,7 @@ namespace UnityEngine
             for (int i = 0; i < pairs.Count; i += 2) CopyFields(pairs[i], pairs[i + 1], map);
             root.name = source.name + "(Clone)";
             EngineLoop.EnterScene(root, true);
-            return comp != null ? (Object)map[comp] : root;
+            return comp != null ? map[comp] : root;
         }
 
         // Fields declared below the engine's own classes are copied; references into the copied
@@ -180,7 +180,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c._go = this;
             // As Unity's serializer does, public array fields start empty rather than null.
-            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            foreach (var f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
                 if (f.FieldType.IsArray && f.GetValue(c) == null)
                     f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
             _components.Add(c);
