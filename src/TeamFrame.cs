@@ -373,16 +373,16 @@ class TeamFrame : BaseFrame
             for (int i = 0; i < heros.Count; i++)
             {
                 HeroProp hero = heros[i];
-                GuildMercanaryBattleSelectNGUI g2 = objs[i].GetComponent<GuildMercanaryBattleSelectNGUI>();
-                g2.name = i.ToString("d5");
+                GuildMercanaryBattleSelectNGUI heroUI = objs[i].GetComponent<GuildMercanaryBattleSelectNGUI>();
+                heroUI.name = i.ToString("d5");
 
                 if (this.getPVEType() == 8)
                 {
-                    UnitProp.RefreshUIWithHp(g2.heroIcon, hero);
+                    UnitProp.RefreshUIWithHp(heroUI.heroIcon, hero);
                 }
                 else
                 {
-                    UnitProp.RefreshUI(g2.heroIcon, hero);
+                    UnitProp.RefreshUI(heroUI.heroIcon, hero);
                 }
 
                 HireHeroWrap hireHero = App.Prop.Guild.GetMarchHireHero();
@@ -390,44 +390,44 @@ class TeamFrame : BaseFrame
                 // hired or duplicate-ID rules would block it.
                 if (hireHero != null && hireHero.heroUID == hero.UID && this.getPVEType() == 8)
                 {
-                    UnitProp.SetMercInfo(g2.heroIcon, (int)UnitProp.MercenaryState.Normal);
+                    UnitProp.SetMercInfo(heroUI.heroIcon, (int)UnitProp.MercenaryState.Normal);
                 }
                 else if (App.Prop.Guild.IsMercenaryHeroHired(hero.MercenaryPlayerUID) || (!this.IsHeroUIDSelected(hero) && IsHeroIDSelected(hero)))
                 {
-                    UnitProp.SetMercInfo(g2.heroIcon, (int)UnitProp.MercenaryState.Hired);
+                    UnitProp.SetMercInfo(heroUI.heroIcon, (int)UnitProp.MercenaryState.Hired);
                 }
                 else
                 {
-                    UnitProp.SetMercInfo(g2.heroIcon, (int)UnitProp.MercenaryState.Normal);
+                    UnitProp.SetMercInfo(heroUI.heroIcon, (int)UnitProp.MercenaryState.Normal);
                 }
-                UnitProp.ShowSelect(g2.heroIcon, IsHeroUIDSelected(hero));
+                UnitProp.ShowSelect(heroUI.heroIcon, IsHeroUIDSelected(hero));
 
                 // In camp mode, when a march hire hero exists, every entry is labelled free.
                 // Otherwise the price is twice the hero's combat power, for example 1500 becomes
                 // 3000.
                 if (App.Prop.Guild.GetMarchHireHero() != null && this.getPVEType() == 8)
                 {
-                    g2.labPrice.text = "free";
+                    heroUI.labPrice.text = "free";
                 }
                 else
                 {
-                    g2.labPrice.text = (hero.Combat * 2).ToString();
+                    heroUI.labPrice.text = (hero.Combat * 2).ToString();
                 }
-                g2.labName.text = App.Prop.Guild.GetMercenaryPlayerName(hero);
+                heroUI.labName.text = App.Prop.Guild.GetMercenaryPlayerName(hero);
 
                 // 玩家等级小于雇佣英雄等级
                 if (App.Prop.Player.Level < hero.Level)
                 {
-                    UnitProp.SetMercInfo(g2.heroIcon, (int)UnitProp.MercenaryState.Hired);
+                    UnitProp.SetMercInfo(heroUI.heroIcon, (int)UnitProp.MercenaryState.Hired);
                 }
 
                 if (_isTenHeroMode)
                 {
-                    OnGuildHireHeroInBag(g2, hero);
+                    OnGuildHireHeroInBag(heroUI, hero);
                 }
                 else
                 {
-                    OnClickMercenaryInBag(g2, hero);
+                    OnClickMercenaryInBag(heroUI, hero);
                 }
             }
             Script.gridMercenaryListGrid.Reposition();
@@ -680,10 +680,10 @@ class TeamFrame : BaseFrame
     {
         for (int i = 0; i < _selectHeros.Count; i++)
         {
-            GameObject d = _selectDic[_selectHeros[i]].gameObject;
-            d.transform.parent = Script.TeamMemPosObj[i].transform;
-            d.transform.localScale = Vector3.one;
-            TweenPosition.Begin(d, 0.2f, new Vector3(0, 0, -5));
+            GameObject icon = _selectDic[_selectHeros[i]].gameObject;
+            icon.transform.parent = Script.TeamMemPosObj[i].transform;
+            icon.transform.localScale = Vector3.one;
+            TweenPosition.Begin(icon, 0.2f, new Vector3(0, 0, -5));
         }
     }
 
